@@ -67,8 +67,8 @@ public class AccumlateConsumeManage : MonoBehaviour
         string postResponse = string.Empty;
 
         WWWForm form = new WWWForm();
-        form.AddField("garnorex_id", Singleton<AccountManager>.Instance.GarnorexId);
-        form.AddField("garnorex_token", Singleton<AccountManager>.Instance.GarnorexToken);
+        form.AddField("garnorex_id", Singleton<Garnorex.Plugin.GarnorexPluginManager>.Instance.GarnorexId);
+        form.AddField("garnorex_token", Singleton<Garnorex.Plugin.GarnorexPluginManager>.Instance.GarnorexToken);
         form.AddField("platform_code", Singleton<SystemManager>.Instance.PlatformCode);
         form.AddField("distribution_code", Singleton<SystemManager>.Instance.DistributionCode);
         form.AddField("listkey", reqKey);

@@ -67,7 +67,14 @@ public class BinaryHeapMin<T>
         T ret2 = this.list[size - 1];
         if (size != len)
         {
-            this.list[size - 1] = this.list[len - 1];
+            // The last element fills the hole, then moves up past any larger parents.
+            T last = this.list[len - 1];
+            while (size > 1 && Comparer.Default.Compare(this.list[size / 2 - 1], last) > 0)
+            {
+                this.list[size - 1] = this.list[size / 2 - 1];
+                size /= 2;
+            }
+            this.list[size - 1] = last;
         }
         this.list.RemoveAt(len - 1);
         return ret2;
