@@ -14,7 +14,10 @@ public class HttpUtil
     public IEnumerator HttpPost(string url, WWWForm form, Action<bool, string> onResult, Action onError)
     {
         var request = Post(Environment.GetEnvironmentVariable("GAME_SERVER_URL") + url, form);
-        yield return request;
+        while (!request.IsCompleted)
+        {
+            yield return request;
+        }
         if (request.IsCompletedSuccessfully)
         {
             onResult(true, request.Result);
