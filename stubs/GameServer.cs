@@ -38,10 +38,7 @@ public class GameServer
             string reply;
             try
             {
-                lock (data)
-                {
-                    reply = Answer(context.Request.Url.Segments.Last(), form).ToJsonString();
-                }
+                reply = Answer(context.Request.Url.Segments.Last(), form).ToJsonString();
             }
             catch (Exception e)
             {

@@ -29,7 +29,7 @@ public class DialogTests : SceneTest
         Assert.DoesNotContain("Check sprite=check", screen);
         Assert.Contains("EnterButton collider=on button=off", screen);
         Scene.Find(Dialog + "ButtonGroup/EnterButton").SendMessage("OnClick", null);
-        Tap("");
+        screen = Scene.Run("");
         Assert.DoesNotContain("ActivityWindow", screen);
         Assert.False(File.Exists(PrefsPath));
         Tap(Dialog + "ButtonGroup/CheckBox");
