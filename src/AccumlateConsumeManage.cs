@@ -233,6 +233,7 @@ public class AccumlateConsumeManage : MonoBehaviour
     private IEnumerator OnClickButton(int i)
     {
         var item = totalConsumeInfo.items[i];
+        item.status = 0; // claim pending
         bool postResult = false;
         string postResponse = string.Empty;
         yield return StartCoroutine(Singleton<HttpUtil>.Instance.HttpPost(dataMgr.CONFIG_MENUS[7].reqKey + "grantCoinConsumeBonus",
@@ -244,6 +245,7 @@ public class AccumlateConsumeManage : MonoBehaviour
                                                                           },
                                                                           () =>
                                                                           {}));
+        item.status = 1;
         if (postResult)
         {
             try
