@@ -13,7 +13,7 @@ public class BinaryHeapMin<T>
     public void Enqueue(T _obj)
     {
         // An equal item already queued is ignored, so each value is held at most once.
-        if (this.list.Contains(_obj) == true)
+        if (this.list.Contains(_obj))
         {
             return;
         }
@@ -48,36 +48,35 @@ public class BinaryHeapMin<T>
             return default(T);
         }
         T ret = FindMin();
-        int size = 1;
-        while (2 * size + 1 <= len)
+        int pos = 1;
+        while (2 * pos + 1 <= len)
         {
-            if (Comparer.Default.Compare(this.list[2 * size - 1], this.list[2 * size]) <= 0)
+            if (Comparer.Default.Compare(this.list[2 * pos - 1], this.list[2 * pos]) <= 0)
             {
-                this.list[size - 1] = this.list[2 * size - 1];
-                this.list[2 * size - 1] = ret;
-                size = 2 * size;
+                this.list[pos - 1] = this.list[2 * pos - 1];
+                this.list[2 * pos - 1] = ret;
+                pos = 2 * pos;
             }
             else
             {
-                this.list[size - 1] = this.list[2 * size];
-                this.list[2 * size] = ret;
-                size = 2 * size + 1;
+                this.list[pos - 1] = this.list[2 * pos];
+                this.list[2 * pos] = ret;
+                pos = 2 * pos + 1;
             }
         }
-        T ret2 = this.list[size - 1];
-        if (size != len)
+        if (pos != len)
         {
             // The last element fills the hole, then moves up past any larger parents.
             T last = this.list[len - 1];
-            while (size > 1 && Comparer.Default.Compare(this.list[size / 2 - 1], last) > 0)
+            while (pos > 1 && Comparer.Default.Compare(this.list[pos / 2 - 1], last) > 0)
             {
-                this.list[size - 1] = this.list[size / 2 - 1];
-                size /= 2;
+                this.list[pos - 1] = this.list[pos / 2 - 1];
+                pos /= 2;
             }
-            this.list[size - 1] = last;
+            this.list[pos - 1] = last;
         }
         this.list.RemoveAt(len - 1);
-        return ret2;
+        return ret;
     }
 
     public int nSize
