@@ -207,7 +207,7 @@ public class AccumlateConsumeManage : MonoBehaviour
         if (!inited)
             return;
 
-        Singleton<UIMainManager>.Instance.ChangePanelLaod(UIActiveState.CoinShopMenu);
+        Singleton<UIMainManager>.Instance.ChangePanelLoad(UIActiveState.CoinShopMenu);
     }
 
     private void clickItem(GameObject obj)

@@ -9,6 +9,6 @@ public class GameStart : MonoBehaviour
     private IEnumerator Start()
     {
         yield return StartCoroutine(userProtocol.ShowUserProtocol());
-        Singleton<UIMainManager>.Instance.ChangePanelLaod(UIActiveState.ActivityMenu);
+        Singleton<UIMainManager>.Instance.ChangePanelLoad(UIActiveState.ActivityMenu);
     }
 }

@@ -12,7 +12,7 @@ public class UIMainManager : MonoBehaviour
     public GameObject[] panels;
     private GameObject shown;
 
-    public void ChangePanelLaod(UIActiveState state)
+    public void ChangePanelLoad(UIActiveState state)
     {
         if (shown != null)
         {
