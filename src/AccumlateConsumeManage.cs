@@ -78,10 +78,10 @@ public class AccumlateConsumeManage : MonoBehaviour
         Debug.LogFormat("getCoinConsumeGrantItems = {0}", url);
         yield return StartCoroutine(Singleton<HttpUtil>.Instance.HttpPost(url,
                                                                           form,
-                                                                          (result, reponse) =>
+                                                                          (result, response) =>
                                                                           {
                                                                               postResult = result;
-                                                                              postResponse = reponse;
+                                                                              postResponse = response;
                                                                           },
                                                                           () =>
                                                                           {}));
@@ -105,13 +105,13 @@ public class AccumlateConsumeManage : MonoBehaviour
                     foreach (var item in obj["items"] as List<object>)
                     {
                         var gObj = item as Dictionary<string, object>;
-                        var element = new TotalConsumeItem(System.Convert.ToInt32(gObj["consume_count"]),
-                            System.Convert.ToInt32(gObj["status"]));
-                        var bouns = new List<FirstPurchaseData>();
+                        var element = new TotalConsumeItem(Convert.ToInt32(gObj["consume_count"]),
+                            Convert.ToInt32(gObj["status"]));
+                        var bonus = new List<FirstPurchaseData>();
 
-                        dataMgr.parseList(gObj["bonus"] as List<object>, ref bouns);
+                        dataMgr.parseList(gObj["bonus"] as List<object>, ref bonus);
 
-                        element.bonus = bouns;
+                        element.bonus = bonus;
                         list.Add(element);
                     }
 
