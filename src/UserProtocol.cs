@@ -223,12 +223,12 @@ public class UserProtocol : MonoBehaviour
             return;
         }
 
-        for (var i = 0; i < 5; i++)
+        for (var i = 0; i < PRO_PAGE_COUNT; i++)
         {
-            var tempText = userProRootObj.transform.Find("ScrollView/GriadPanel/AgreeTextLabel" + i).gameObject.GetComponent<UILabel>();
+            var pageText = userProRootObj.transform.Find("ScrollView/GriadPanel/AgreeTextLabel" + i).gameObject.GetComponent<UILabel>();
             if (i == index)
             {
-                tempText.gameObject.SetActive(true);
+                pageText.gameObject.SetActive(true);
                 var scrollCameraSP = userProRootObj.transform.Find("ScrollView/ScrollCamera").GetComponent<SpringPosition>();
 
                 if (scrollCameraSP != null)
@@ -237,12 +237,12 @@ public class UserProtocol : MonoBehaviour
                 }
 
                 var scrollCamera = userProRootObj.transform.Find("ScrollView/ScrollCamera").GetComponent<UIIruna2Viewport>();
-                scrollCamera.ScrollArea(Vector3.zero, new Vector2(0, tempText.localSize.y * tempText.transform.localScale.y));
+                scrollCamera.ScrollArea(Vector3.zero, new Vector2(0, pageText.localSize.y * pageText.transform.localScale.y));
                 scrollCamera.transform.localPosition = new Vector3(scrollCamera.transform.localPosition.x, 0, 0);
             }
             else
             {
-                tempText.gameObject.SetActive(false);
+                pageText.gameObject.SetActive(false);
             }
         }
 
